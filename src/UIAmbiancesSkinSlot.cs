@@ -1,0 +1,18 @@
+using UnityEngine;
+using TORVEVIK.BasicCore;
+
+/// <summary>
+/// Slot for a scenery skin.
+/// </summary>
+public class UIAmbiancesSkinSlot : UISkinSlot<AmbianceSkinDef>
+{
+    protected override bool IsCurrent(AppController app)
+    {
+        return app.IsCurrentAmbianceSkin(skinDef);
+    }
+
+    protected override bool IsNew(AppController app)
+    {
+        return app.IsNew(skinDef);
+    }
+}
