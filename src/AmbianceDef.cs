@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using OHM.UnityToolkit;
-using OHM.Toolkit;
 
 /// <summary>
 /// Ambiance definition.

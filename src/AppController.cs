@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using OHM.UnityToolkit;
 using OHM.UnityToolkit.Achievements;

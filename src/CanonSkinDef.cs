@@ -17,6 +17,6 @@ public class CanonSkinDef : SkinBase
     [ContextMenu("Try")]
     void Try()
     {
-        TORVEVIK.UnityToolkit.UniqueInstance<AmbianceController>.Instance.ForceCanonSkin( this );
+        OHM.UnityToolkit.UniqueInstance<AmbianceController>.Instance.ForceCanonSkin( this );
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using OHM.UnityToolkit;
-using OHM.Toolkit;
 
 /// <summary>
 /// Input controller.

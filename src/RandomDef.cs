@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using OHM.UnityToolkit;
-using OHM.Toolkit;
 
 /// <summary>
 /// Random value definition.

@@ -1,11 +1,8 @@
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.NullableReferences;
-using TORVEVIK.UnityToolkit.Signals;
+using OHM.UnityToolkit;
 
 using UnityEngine.Events;
 using UnityEngine;
 
-using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine.SocialPlatforms;
 
 public class SocialController : MonoBehaviour
@@ -132,6 +129,7 @@ public class SocialController : MonoBehaviour
             Debug.LogWarning("ShowLeaderboard no conf, or no active social platform");
             return;
         }
+        Social.ShowLeaderboardUI();
     }
 
     public void ShowAllLeaderboards()

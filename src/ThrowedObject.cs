@@ -1,6 +1,6 @@
 using UnityEngine;
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Vibration;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Vibration;
 
 public class ThrowedObject : MonoBehaviour
 {

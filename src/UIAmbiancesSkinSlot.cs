@@ -1,5 +1,4 @@
 using UnityEngine;
-using TORVEVIK.BasicCore;
 
 /// <summary>
 /// Slot for a scenery skin.

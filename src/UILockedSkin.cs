@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using TORVEVIK.BasicCore;
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Localization;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 

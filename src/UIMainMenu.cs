@@ -1,7 +1,6 @@
 using OHM.UnityToolkit;
 using UnityEngine;
 using OHM.UnityToolkit.UI;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using OHM.UnityToolkit.Localization;
 using Voodoo.Sauce.Internal;

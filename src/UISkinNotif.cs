@@ -1,4 +1,3 @@
-using TORVEVIK.BasicCore;
 using UnityEngine;
 using UnityEngine.UI;
 

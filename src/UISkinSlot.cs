@@ -1,5 +1,4 @@
 using System;
-using TORVEVIK.BasicCore;
 using UnityEngine;
 using UnityEngine.UI;
 

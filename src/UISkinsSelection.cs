@@ -1,5 +1,5 @@
 using UnityEngine;
-using TORVEVIK.UnityToolkit;
+using OHM.UnityToolkit;
 
 /// <summary>
 /// Holds the skin sub-panels and shows one at a time, reopening the last one.

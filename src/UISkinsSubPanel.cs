@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Localization;
-using TORVEVIK.UnityToolkit.Pooling;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Localization;
+using OHM.UnityToolkit.Pooling;
 
 using UnityEngine;
 

@@ -1,5 +1,4 @@
-using TORVEVIK.BasicCore;
-using TORVEVIK.UnityToolkit;
+using OHM.UnityToolkit;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using TORVEVIK.UnityToolkit;
+using OHM.UnityToolkit;
 
 public class Wall : MonoBehaviour
 {

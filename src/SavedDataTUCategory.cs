@@ -1,0 +1,7 @@
+public enum SavedDataTUCategory
+{
+    CURRENCY,
+    BEST_SCORE_DEFAULT,
+    NO_AD,
+    PLAYER_LEVEL
+}
