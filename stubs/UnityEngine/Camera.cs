@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
     public class Camera : Behaviour
     {
@@ -41,17 +41,15 @@ namespace UnityEngine
         {
             float t = TanHalf;
             float nx = Screen.width > 0 ? pos.x / Screen.width * 2f - 1f : 0f, ny = Screen.height > 0 ? pos.y / Screen.height * 2f - 1f : 0f;
-            return new Ray(transform.position, transform.rotation * new Vector3(nx * t * Aspect, ny * t, 1f));
+            return new Ray(transform.rotation * new Vector3(nx * t * Aspect, ny * t, 1f));
         }
     }
 
     public struct Ray
     {
         Vector3 dir;
-        public Vector3 origin;
-        public Vector3 direction { get => dir; set => dir = value.normalized; }
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
+        public Vector3 direction => dir;
+        public Ray(Vector3 direction) { dir = direction.normalized; }
     }
 
     public struct LayerMask

@@ -21,7 +21,7 @@ namespace UnityEngine
 		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 		public static string PlayerPrefsPath { get => PlayerPrefs.path; set { PlayerPrefs.path = value; PlayerPrefs.Load(); } }
 		public static void SetMouse(Vector2 position, bool down) { Input.nextPos = position; Input.nextDown = down; }
-		public static void Frame(float deltaTime = 1f / 60f) => Life.RunFrame(deltaTime);
+		public static void Frame() => Life.RunFrame(1f / 60f);
 		public static IEnumerable<GameObject> AllGameObjects => Life.gameObjects.Where(g => !g.dead).ToArray();
 		public static Action<string> Log { get; set; } = Console.WriteLine;
 	}
@@ -31,11 +31,10 @@ namespace UnityEngine
 		internal static double total;
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static int frameCount => Life.frame;
 		internal static void Advance(float dt) { total += dt; time = (float)total; deltaTime = dt; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -66,16 +65,11 @@ namespace UnityEngine
 	{
 		static void Out(string s) => EngineHost.Log?.Invoke(s);
 		public static void Log(object message) => Out(message?.ToString() ?? "Null");
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Out(string.Format(format, args));
 		public static void LogWarning(object message) => Out("Warning: " + message);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 		public static void LogError(object message) => Out("Error: " + message);
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void LogException(Exception exception) => Out("Error: " + exception);
-		public static void LogException(Exception exception, Object context) => LogException(exception);
 	}
 
 	public static class PlayerPrefs
@@ -101,12 +95,8 @@ namespace UnityEngine
 		public static void DeleteAll() { prefs.Clear(); Save(); }
 		public static void DeleteKey(string key) { if (prefs.Remove(key)) Save(); }
 		public static bool HasKey(string key) => prefs.ContainsKey(key);
-		public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+		public static string GetString(string key) => prefs.TryGetValue(key, out var v) && v is string s ? s : "";
 		public static void SetString(string key, string value) => Set(key, value ?? "");
-		public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static void SetInt(string key, int value) => Set(key, value);
-		public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out var v) ? v is float f ? f : v is int i ? i : defaultValue : defaultValue;
-		public static void SetFloat(string key, float value) => Set(key, value);
 	}
 
 	public static class Resources
@@ -118,11 +108,11 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute() : this(8f) { } public SpaceAttribute(float height) { this.height = height; } }
+	public sealed class SpaceAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+	public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } }
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute { public readonly string menuItem; public string itemName => menuItem; public ContextMenu(string itemName) { menuItem = itemName; } }
 }
@@ -130,5 +120,5 @@ namespace UnityEngine
 namespace UnityEngine.Serialization
 {
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class FormerlySerializedAsAttribute : Attribute { public string oldName { get; } public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; } }
+	public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
 }

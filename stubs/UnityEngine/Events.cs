@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	[Serializable]
@@ -14,8 +13,6 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] readonly List<Delegate> calls = new List<Delegate>();
 		protected void Add(Delegate d) { if (d != null) calls.Add(d); }
-		protected void Remove(Delegate d) { int i = calls.LastIndexOf(d); if (i >= 0) calls.RemoveAt(i); }
-		public void RemoveAllListeners() => calls.Clear();
 		protected void Raise<TD>(Action<TD> call) where TD : Delegate
 		{
 			foreach (var d in calls.ToArray())
@@ -28,7 +25,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => Add(call);
-		public void RemoveListener(UnityAction call) => Remove(call);
 		public void Invoke() => Raise<UnityAction>(a => a());
 	}
 
@@ -36,23 +32,13 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Remove(call);
 		public void Invoke(T0 arg0) => Raise<UnityAction<T0>>(a => a(arg0));
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-		public void Invoke(T0 arg0, T1 arg1) => Raise<UnityAction<T0, T1>>(a => a(arg0, arg1));
 	}
 
 	[Serializable]
 	public class UnityEvent<T0, T1, T2> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2) => Raise<UnityAction<T0, T1, T2>>(a => a(arg0, arg1, arg2));
 	}
 }

@@ -13,25 +13,14 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) => bools[name] = value;
 		public bool GetBool(string name) => triggers.Contains(name) || bools.TryGetValue(name, out var b) && b;
 		public void SetInteger(string name, int value) => ints[name] = value;
-		public int GetInteger(string name) => ints.TryGetValue(name, out var i) ? i : 0;
 	}
 
 	public class Renderer : Component
 	{
 		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material m_Material;
-		bool ownMaterial;
 		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-		public Material sharedMaterial { get => m_Material; set { m_Material = value; ownMaterial = false; } }
-		public Material material
-		{
-			get
-			{
-				if (!ownMaterial && m_Material) { m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)" }; ownMaterial = true; }
-				return m_Material;
-			}
-			set => sharedMaterial = value;
-		}
+		public Material sharedMaterial { get => m_Material; set => m_Material = value; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -55,9 +44,6 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) => props[name] = value;
 		public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : default;
 		public void SetInt(string name, int value) => props[name] = value;
-		public int GetInt(string name) => props.TryGetValue(name, out var v) && v is int i ? i : 0;
-		public void SetFloat(string name, float value) => props[name] = value;
-		public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
 	}
 
 	public class Light : Behaviour

@@ -29,16 +29,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { if (!IsNull(obj) && !Life.pendingDestroy.Contains(obj)) Life.pendingDestroy.Add(obj); }
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Serial.Instantiate(original, null, false);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Serial.Instantiate(original, parent, false);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			var c = (T)Serial.Instantiate(original, parent, false);
-			var t = (c as GameObject)?.transform ?? (c as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return c;
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
 
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -109,9 +100,8 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { foreach (var c in comps) if (c is T t) return t; return default; }
-		public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
 		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var r = new List<T>();
@@ -124,7 +114,7 @@ namespace UnityEngine
 			Walk(this);
 			return r.ToArray();
 		}
-		public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
+		public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
 		public T[] GetComponentsInParent<T>(bool includeInactive = false)
 		{
 			var r = new List<T>();
@@ -134,7 +124,6 @@ namespace UnityEngine
 			return r.ToArray();
 		}
 
-		public void SendMessage(string methodName) => SendMessage(methodName, null);
 		public void SendMessage(string methodName, object value)
 		{
 			foreach (var c in comps.ToArray())
@@ -154,20 +143,16 @@ namespace UnityEngine
 		internal override string GetName() => go != null ? go.name : base.GetName();
 		internal override void SetName(string v) { if (go != null) go.name = v; else base.SetName(v); }
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
+		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component
 	{
 		[SerializeField] bool m_Enabled = true;
-		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-		public bool isActiveAndEnabled => m_Enabled && go != null && go.activeInHierarchy;
+		public bool enabled => m_Enabled;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -183,8 +168,6 @@ namespace UnityEngine
 			Life.Step(co);
 			return co;
 		}
-		public void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
-		public void StopAllCoroutines() { foreach (var co in Life.coroutines) if (co.owner == this) co.done = true; }
 	}
 
 	public class YieldInstruction { }

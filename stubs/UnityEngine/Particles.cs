@@ -19,7 +19,6 @@ namespace UnityEngine
             public Vector3 position;
             public Vector3 velocity;
             public float remainingLifetime;
-            public float startLifetime;
             public uint randomSeed;
         }
 
@@ -34,7 +33,7 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public int maxParticles { get => ps.maxParticles; set => ps.maxParticles = value; }
+            public int maxParticles => ps.maxParticles;
         }
 
         public EmissionModule emission => new EmissionModule(this);
@@ -81,7 +80,6 @@ namespace UnityEngine
                     position = transform.position,
                     velocity = (dir.sqrMagnitude > 0f ? dir.normalized : Vector3.up) * startSpeed,
                     remainingLifetime = startLifetime,
-                    startLifetime = startLifetime,
                     randomSeed = (uint)(Random.Range(0f, 1f) * uint.MaxValue),
                 });
             }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Impulse = 1, VelocityChange = 2 }
 
     public class Rigidbody : Component
     {
@@ -12,35 +12,33 @@ namespace UnityEngine
         public bool useGravity = true;
         public float mass = 1f;
         public Vector3 angularVelocity;
-        Vector3 vel, pendingAccel;
+        Vector3 vel;
         Vector3? movePos;
         Quaternion? moveRot;
         bool sleeping;
 
         public Vector3 velocity { get => vel; set { vel = value; sleeping = false; } }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+        public Vector3 position => transform.position;
+        public Quaternion rotation => transform.rotation;
 
-        public void Sleep() { sleeping = true; vel = Vector3.zero; angularVelocity = Vector3.zero; pendingAccel = Vector3.zero; }
+        public void Sleep() { sleeping = true; vel = Vector3.zero; angularVelocity = Vector3.zero; }
         public bool IsSleeping() => sleeping;
         public void WakeUp() => sleeping = false;
         public void MovePosition(Vector3 p) => movePos = p;
         public void MoveRotation(Quaternion r) => moveRot = r;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
             sleeping = false;
             switch (mode)
             {
-                case ForceMode.Force: pendingAccel += force / mass; break;
-                case ForceMode.Acceleration: pendingAccel += force; break;
                 case ForceMode.Impulse: vel += force / mass; break;
                 default: vel += force; break;
             }
         }
 
-        public void AddExplosionForce(float force, Vector3 explosionPosition, float radius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        public void AddExplosionForce(float force, Vector3 explosionPosition, float radius, float upwardsModifier, ForceMode mode)
         {
             Vector3 pos = position;
             float dist = Vector3.Distance(pos, explosionPosition);
@@ -57,8 +55,7 @@ namespace UnityEngine
             if (movePos.HasValue) { transform.position = movePos.Value; movePos = null; }
             if (moveRot.HasValue) { transform.rotation = moveRot.Value; moveRot = null; }
             if (!Awake_) return;
-            vel += (useGravity ? Physics.gravity : Vector3.zero) * dt + pendingAccel * dt;
-            pendingAccel = Vector3.zero;
+            vel += (useGravity ? Physics.gravity : Vector3.zero) * dt;
             transform.position += vel * dt;
         }
 
@@ -87,7 +84,6 @@ namespace UnityEngine
     public class Collision
     {
         public GameObject gameObject;
-        public Collider collider;
     }
 
     public static class Physics
@@ -188,8 +184,8 @@ namespace UnityEngine
                     else
                         events.Add(() =>
                         {
-                            Send(a, "OnCollisionEnter", new Collision { gameObject = b.gameObject, collider = b });
-                            Send(b, "OnCollisionEnter", new Collision { gameObject = a.gameObject, collider = a });
+                            Send(a, "OnCollisionEnter", new Collision { gameObject = b.gameObject });
+                            Send(b, "OnCollisionEnter", new Collision { gameObject = a.gameObject });
                         });
                 }
             contacts = now;

@@ -163,8 +163,8 @@ namespace UnityEngine
 
 	public static class JsonUtility
 	{
-		public static string ToJson(object obj, bool prettyPrint = false)
-			=> obj == null ? "" : Write(obj, 0).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+		public static string ToJson(object obj)
+			=> obj == null ? "" : Write(obj, 0).ToJsonString(new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
 
 		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 		public static object FromJson(string json, Type type)

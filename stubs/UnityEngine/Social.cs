@@ -7,11 +7,7 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser { bool authenticated { get; } }
 
-    public interface IAchievement
-    {
-        string id { get; set; }
-        double percentCompleted { get; set; }
-    }
+    public interface IAchievement { }
 
     public interface ISocialPlatform
     {

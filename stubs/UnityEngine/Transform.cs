@@ -24,11 +24,7 @@ namespace UnityEngine
 			get => parentT == null ? lr : parentT.rotation * lr;
 			set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
-		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -40,10 +36,9 @@ namespace UnityEngine
 			var v = Quaternion.Inverse(lr) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - lp);
 			return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-		public Transform parent { get => parentT; set => SetParent(value, true); }
+		public Transform parent => parentT;
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -64,7 +59,6 @@ namespace UnityEngine
 			else Life.StopInactiveCoroutines();
 		}
 
-		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
@@ -87,6 +81,5 @@ namespace UnityEngine
 		public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
 		public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
 		public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
-		public Vector2 anchoredPosition { get => lp; set => lp = new Vector3(value.x, value.y, lp.z); }
 	}
 }

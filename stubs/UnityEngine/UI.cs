@@ -27,17 +27,13 @@ namespace UnityEngine.UI
 		public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
 	}
 
-	public class Selectable : MonoBehaviour
-	{
-		[SerializeField] bool m_Interactable = true;
-		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-	}
+	public class Selectable : MonoBehaviour { }
 
 	public class Button : Selectable
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-		public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+		public ButtonClickedEvent onClick => m_OnClick;
 	}
 
 	public class Toggle : Selectable
@@ -58,6 +54,6 @@ namespace UnityEngine.UI
 		[SerializeField] string m_Text = "";
 		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		public string text { get => m_Text; set => m_Text = value ?? ""; }
-		public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+		public SubmitEvent onEndEdit => m_OnEndEdit;
 	}
 }

@@ -40,10 +40,7 @@ namespace OHM.UnityToolkit.Inventory
 	}
 
 	[Serializable]
-	public class TransactionUnitList<TU>
-	{
-		public List<TU> units = new List<TU>();
-	}
+	public class TransactionUnitList<TU> { }
 
 	/// <summary>Counts per type, kept in a serialized list so it survives JsonUtility.</summary>
 	[Serializable]

@@ -1,7 +1,6 @@
 // Replacement for the toolkit library OHM.UnityToolkit (localization: a key/text table): small, written from its callers.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace OHM.UnityToolkit.Localization
 {
