@@ -17,7 +17,12 @@ public sealed class TestGame
 	/// <summary>Launches on prefs (a fresh file by default); the fireball chance is pinned (0: no pickup) and the cohort set if given.</summary>
 	public TestGame(string prefs = null, string cohort = null, float fireballChance = 0f)
 	{
-		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "cannon-" + Guid.NewGuid().ToString("N") + ".prefs");
+		if (prefs == null)
+		{
+			prefs = Path.Combine(Path.GetTempPath(), "cannon-" + Guid.NewGuid().ToString("N") + ".prefs");
+			AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(prefs);
+		}
+		Prefs = prefs;
 		EngineHost.Log = Log.Add;
 		G = new Game(Prefs);
 		G.CoreDef.bombBallSpawnChanceDefault = fireballChance;
