@@ -11,7 +11,7 @@ namespace UnityEngine
         public float startSpeed = 1f;
         [SerializeField] bool emissionEnabled = true;
         [SerializeField] int maxParticles = 1000;
-        readonly List<Particle> live = new List<Particle>();
+        readonly List<Particle> alive = new List<Particle>();
         float toEmit;
 
         public struct Particle
@@ -41,15 +41,15 @@ namespace UnityEngine
 
         public int GetParticles(Particle[] particles)
         {
-            int n = Math.Min(particles.Length, live.Count);
-            live.CopyTo(0, particles, 0, n);
+            int n = Math.Min(particles.Length, alive.Count);
+            alive.CopyTo(0, particles, 0, n);
             return n;
         }
 
         public void SetParticles(Particle[] particles, int size)
         {
-            live.Clear();
-            for (int i = 0; i < Math.Min(size, particles.Length); i++) live.Add(particles[i]);
+            alive.Clear();
+            for (int i = 0; i < Math.Min(size, particles.Length); i++) alive.Add(particles[i]);
         }
 
         internal static void SimulateAll(float dt)
@@ -61,21 +61,21 @@ namespace UnityEngine
 
         void Simulate(float dt)
         {
-            for (int i = live.Count - 1; i >= 0; i--)
+            for (int i = alive.Count - 1; i >= 0; i--)
             {
-                var p = live[i];
+                var p = alive[i];
                 p.remainingLifetime -= dt;
-                if (p.remainingLifetime <= 0f) { live.RemoveAt(i); continue; }
+                if (p.remainingLifetime <= 0f) { alive.RemoveAt(i); continue; }
                 p.position += p.velocity * dt;
-                live[i] = p;
+                alive[i] = p;
             }
             if (!emissionEnabled) { toEmit = 0f; return; }
             toEmit += rateOverTime * dt;
             for (; toEmit >= 1f; toEmit -= 1f)
             {
-                if (live.Count >= maxParticles) continue;
+                if (alive.Count >= maxParticles) continue;
                 var dir = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f));
-                live.Add(new Particle
+                alive.Add(new Particle
                 {
                     position = transform.position,
                     velocity = (dir.sqrMagnitude > 0f ? dir.normalized : Vector3.up) * startSpeed,
