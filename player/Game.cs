@@ -123,10 +123,10 @@ namespace Player
 				from m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 				from a in m.GetCustomAttributes<UnityEngine.ContextMenu>()
 				where m.GetParameters().Length == 0
-				select (t, m, a.itemName)).ToList();
-			var found = items.FirstOrDefault(i => string.Equals(i.itemName, item, StringComparison.OrdinalIgnoreCase));
+				select (t, m, a.menuItem)).ToList();
+			var found = items.FirstOrDefault(i => string.Equals(i.menuItem, item, StringComparison.OrdinalIgnoreCase));
 			if (found.m == null)
-				return targets.Count == 0 ? "No object '" + objectName + "'." : "No menu item '" + item + "' on " + objectName + " (items: " + string.Join(", ", items.Select(i => i.itemName)) + ").";
+				return targets.Count == 0 ? "No object '" + objectName + "'." : "No menu item '" + item + "' on " + objectName + " (items: " + string.Join(", ", items.Select(i => i.menuItem)) + ").";
 			try { found.m.Invoke(found.t, null); }
 			catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 			return null;

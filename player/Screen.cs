@@ -29,7 +29,7 @@ namespace Player
 			}
 			var items = new List<string>();
 			int n = 0, falling = 0;
-			foreach (var t in Live<HitTarget>().Where(h => !h.Dead))
+			foreach (var t in UnityEngine.Object.FindObjectsOfType<HitTarget>().Where(h => !h.Dead))
 			{
 				var body = t.GetComponent<Rigidbody>();
 				if (body != null && !body.isKinematic && !body.IsSleeping())
@@ -39,7 +39,7 @@ namespace Player
 			}
 			if (falling > 0)
 				items.Add($"(+{falling} falling)");
-			foreach (var p in Live<BombBallPickup>())
+			foreach (var p in UnityEngine.Object.FindObjectsOfType<BombBallPickup>())
 				items.Add("FIREBALL pickup " + Pos(p));
 			if (Core.CurrentState != CoreController.GameState.WARMUP)
 			{
@@ -51,9 +51,6 @@ namespace Player
 					Panel(sb, go);
 			return sb.ToString();
 		}
-
-		static IEnumerable<T> Live<T>() where T : Component =>
-			EngineHost.AllGameObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>());
 
 		string Pos(Component c)
 		{

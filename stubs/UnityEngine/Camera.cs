@@ -14,17 +14,7 @@ namespace UnityEngine
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
-        public static Camera main
-        {
-            get
-            {
-                foreach (var go in EngineHost.AllGameObjects)
-                    if (go.activeInHierarchy)
-                        foreach (var c in go.GetComponents<Camera>())
-                            if (c.enabled) return c;
-                return null;
-            }
-        }
+        public static Camera main => Array.Find(FindObjectsOfType<Camera>(), c => c.enabled);
 
         float TanHalf => (float)Math.Tan(fieldOfView * 0.5 * Math.PI / 180.0);
         float Aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
@@ -59,12 +49,9 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName)
         {
-            lock (layers)
-            {
-                if (!layers.TryGetValue(layerName, out int i))
-                    layers[layerName] = i = Math.Max(8, layers.Count - 5 + 8);
-                return i;
-            }
+            if (!layers.TryGetValue(layerName, out int i))
+                layers[layerName] = i = Math.Max(8, layers.Count - 5 + 8);
+            return i;
         }
     }
 

@@ -54,9 +54,7 @@ namespace UnityEngine
 
         internal static void SimulateAll(float dt)
         {
-            foreach (var go in EngineHost.AllGameObjects)
-                if (go.activeInHierarchy)
-                    foreach (var ps in go.GetComponents<ParticleSystem>()) ps.Simulate(dt);
+            foreach (var ps in FindObjectsOfType<ParticleSystem>()) ps.Simulate(dt);
         }
 
         void Simulate(float dt)

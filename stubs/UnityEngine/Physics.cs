@@ -92,18 +92,10 @@ namespace UnityEngine
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         const float Skin = 0.01f;
 
-        static List<T> Live<T>() where T : Component
-        {
-            var list = new List<T>();
-            foreach (var go in EngineHost.AllGameObjects)
-                if (go.activeInHierarchy) list.AddRange(go.GetComponents<T>());
-            return list;
-        }
-
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             var hits = new List<Collider>();
-            foreach (var c in Live<Collider>())
+            foreach (var c in Object.FindObjectsOfType<Collider>())
             {
                 if (!c.enabled) continue;
                 Vector3 d = position - (c is BoxCollider bx ? ClosestOnBox(bx, position) : c.Center);
@@ -160,16 +152,17 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (var rb in Live<Rigidbody>()) rb.Integrate(dt);
+            foreach (var rb in Object.FindObjectsOfType<Rigidbody>()) rb.Integrate(dt);
 
-            var cols = Live<Collider>().FindAll(c => c.enabled);
+            var cols = Array.FindAll(Object.FindObjectsOfType<Collider>(), c => c.enabled);
+            var bodies = Array.ConvertAll(cols, c => c.attachedRigidbody);
             var now = new HashSet<(Collider, Collider)>();
             var events = new List<Action>();
-            for (int i = 0; i < cols.Count; i++)
-                for (int j = i + 1; j < cols.Count; j++)
+            for (int i = 0; i < cols.Length; i++)
+                for (int j = i + 1; j < cols.Length; j++)
                 {
                     Collider a = cols[i], b = cols[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if (ra != null && ra == rb) continue;
                     if (!(ra != null && ra.Awake_) && !(rb != null && rb.Awake_)) continue;
                     float depth = Depth(a, b, out Vector3 n);

@@ -15,7 +15,7 @@ namespace UnityEngine
 	internal static class Serial
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		const int MaxDepth = 7;
+		internal const int MaxDepth = 7;
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
 		// Fields Unity's serializer sees: public or [SerializeField], not static/readonly/[NonSerialized].
@@ -194,7 +194,7 @@ namespace UnityEngine
 
 		static JsonNode Value(object v, Type t, int depth)
 		{
-			if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t) || depth > 7) return Skip;
+			if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t) || depth > Serial.MaxDepth) return Skip;
 			if (t == typeof(string)) return JsonValue.Create((string)v ?? "");
 			if (t.IsEnum) return JsonValue.Create(Convert.ToInt64(v));
 			if (t == typeof(bool)) return JsonValue.Create((bool)v);
@@ -224,7 +224,7 @@ namespace UnityEngine
 
 		static object ReadValue(JsonNode n, Type t, object current, int depth)
 		{
-			if (typeof(Object).IsAssignableFrom(t) || depth > 7) return null;
+			if (typeof(Object).IsAssignableFrom(t) || depth > Serial.MaxDepth) return null;
 			if (n is JsonValue jv)
 			{
 				if (t == typeof(string)) return jv.GetValueKind() == JsonValueKind.String ? jv.GetValue<string>() : jv.ToJsonString();

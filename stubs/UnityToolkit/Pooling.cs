@@ -19,15 +19,12 @@ namespace OHM.UnityToolkit.Pooling
 		public static void ReleaseAllPooledChildren(Transform parent)
 		{
 			pooled.RemoveWhere(go => go == null);
-			var children = new List<GameObject>();
 			foreach (Transform child in parent)
-				children.Add(child.gameObject);
-			foreach (var go in children)
 			{
-				if (!pooled.Remove(go))
+				if (!pooled.Remove(child.gameObject))
 					continue;
-				go.SetActive(false);
-				Object.Destroy(go);
+				child.gameObject.SetActive(false);
+				Object.Destroy(child.gameObject);
 			}
 		}
 	}
