@@ -291,7 +291,7 @@ public class CoreController : MonoBehaviour
             CreateBasicSection();
 
         // Recorded after creation so DrawSection leaves this prefab out for the rest of the level.
-        levelPreviousSection.Add( CurrentSection );
+        levelPreviousSection.Add( currentSectionPrefab );
     }
 
     private Section DrawSection(List<SectionPoolElem> pool)

@@ -1,5 +1,6 @@
 // The rules the jobs rest on, related cases grouped.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -45,6 +46,22 @@ public class RuleTests
 		t.ClearSection();
 		Assert.True(t.Until(() => t.Core.CurrentSectionIdx == 1));
 		Assert.Equal("Bonus_Rain", t.Core.CurrentSection.name);
+	}
+
+	[Fact]
+	public void Core_EachBasicSectionDrawnOncePerLevel()
+	{
+		var t = new TestGame();
+		var pool = t.G.CoreDef.basicSections;
+		pool.Skip(1).ToList().ForEach(e => e.weight = 0.001f); // a draw that doesn't leave used sections out repeats the first
+		t.Level0(pool.Count + 2); // basic slots, then the boss and the bonus
+		var drawn = new List<string> { t.Core.CurrentSection.name };
+		for (int i = 1; i < pool.Count; i++)
+		{
+			t.Core.StartNextSection();
+			drawn.Add(t.Core.CurrentSection.name);
+		}
+		Assert.Equal(pool.Select(e => e.element.name).OrderBy(n => n), drawn.OrderBy(n => n));
 	}
 
 	[Fact]
