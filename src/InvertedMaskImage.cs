@@ -9,7 +9,7 @@ public class InvertedMaskImage : Image
 	{
 		base.Awake();
 		// Copies the rendering material once; later material changes are not copied again.
-		mat = new Material(this.materialForRendering);
+		mat = new Material(base.materialForRendering);
 		// NotEqual inverts a stencil mask, drawing only outside the masked shape.
 		mat.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
 	}

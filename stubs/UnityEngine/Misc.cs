@@ -35,7 +35,7 @@ namespace UnityEngine
 		public Material() { color = Color.white; }
 		public Material(Material source) : this()
 		{
-			if (ReferenceEquals(source, null)) return;
+			if (ReferenceEquals(source, null)) throw new System.ArgumentNullException(nameof(source));
 			foreach (var kv in source.props) props[kv.Key] = kv.Value;
 			mainTexture = source.mainTexture;
 			name = source.name;
