@@ -108,12 +108,11 @@ namespace Player
 			return text != null ? text.text : Norm(c.name);
 		}
 
-		/// <summary>Invokes an editor [ContextMenu] item on a live object (a GameObject's components or an asset).</summary>
+		/// <summary>Invokes an editor [ContextMenu] item on the first object of that name that offers it (active ones first; a GameObject's components or an asset).</summary>
 		string ContextMenu(string objectName, string item)
 		{
 			var targets = new List<object>();
-			var go = EngineHost.AllGameObjects.OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault(g => string.Equals(Norm(g.name), objectName, StringComparison.OrdinalIgnoreCase));
-			if (go != null)
+			foreach (var go in EngineHost.AllGameObjects.Where(g => string.Equals(Norm(g.name), objectName, StringComparison.OrdinalIgnoreCase)).OrderBy(g => g.activeInHierarchy ? 0 : 1))
 				targets.AddRange(go.GetComponents<MonoBehaviour>());
 			var asset = Resources.Load<ScriptableObject>(objectName);
 			if (asset != null)
@@ -126,7 +125,7 @@ namespace Player
 				select (t, m, a.menuItem)).ToList();
 			var found = items.FirstOrDefault(i => string.Equals(i.menuItem, item, StringComparison.OrdinalIgnoreCase));
 			if (found.m == null)
-				return targets.Count == 0 ? "No object '" + objectName + "'." : "No menu item '" + item + "' on " + objectName + " (items: " + string.Join(", ", items.Select(i => i.menuItem)) + ").";
+				return targets.Count == 0 ? "No object '" + objectName + "'." : "No menu item '" + item + "' on " + objectName + " (items: " + string.Join(", ", items.Select(i => i.menuItem).Distinct()) + ").";
 			try { found.m.Invoke(found.t, null); }
 			catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 			return null;

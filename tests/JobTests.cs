@@ -257,6 +257,10 @@ public class JobTests
 	public void ContextMenus_TrySkinsAndAmbiance_SectionTest_ResetLevelAndSection()
 	{
 		var t = new TestGame(cohort: "Progressive_Leveling");
+		t.Run("click Skins");
+		Assert.DoesNotContain("No menu item", t.Run("menu Skins Awake")); // the skins menu, not the main menu's button of that name
+		Assert.False(t.Logged("Error:"));
+		t.Run("click Close");
 		t.Run("menu Golden Try");
 		Assert.Equal(t.Skin(1).canonColor, TestGame.Amb.CanonMatRef.color);
 		t.Run("menu Midnight Try");
