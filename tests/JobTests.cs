@@ -37,7 +37,7 @@ public class JobTests
 		Assert.Equal(t.Core.Score, ((LocalSocialPlatform)Social.Active).Scores["leaderboard_best_score"]);
 		Assert.Contains("LEVEL CLEARED!", t.Run("wait 0.1"));
 		Assert.Equal(1, TestGame.Saved().inventory.GetCount(SavedDataTUType.LEVEL_IDX));
-		Assert.DoesNotContain(t.Log, l => l.Contains("Error:")); // the game screen's end-game mask among them
+		Assert.False(t.Logged("Error:")); // the game screen's end-game mask among them
 	}
 
 	[Fact]
