@@ -75,6 +75,7 @@ public class SocialController : MonoBehaviour
     {
         Debug.Log("Social auth result " + success);
         OnAuthChanged.Invoke();
+        Social.LoadAchievements(LoadAchievementsCallback);
     }
 
     public void Logout()

@@ -186,6 +186,14 @@ public class JobTests
 	}
 
 	[Fact]
+	public void Achievements_SignedIn_ProgressReachesThePlatform()
+	{
+		var t = new TestGame();
+		t.App.socialController.ReportAchievement("ach_first_ball", 100);
+		Assert.Equal(100, ((LocalSocialPlatform)Social.Active).Progress["ach_first_ball"]);
+	}
+
+	[Fact]
 	public void Analytics_Start_SectionSuccessAndFailure_LevelWon()
 	{
 		var t = new TestGame(cohort: "Progressive_Leveling");

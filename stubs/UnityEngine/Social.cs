@@ -15,15 +15,18 @@ namespace UnityEngine.SocialPlatforms
         void Authenticate(ILocalUser user, Action<bool> callback);
         void ReportScore(long score, string board, Action<bool> callback);
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void LoadAchievements(Action<IAchievement[]> callback);
         void ShowLeaderboardUI();
         void ShowAchievementsUI();
     }
 
     // Local stand-in for the sign-in service (Game Center / Play Games): signs in at once, keeps
-    // reported scores and achievement progress in memory and prints them when its UI is asked for.
+    // reported scores and achievement progress in memory, hands back the achievements it holds and
+    // prints them when its UI is asked for.
     public class LocalSocialPlatform : ISocialPlatform
     {
         class User : ILocalUser { public bool authenticated { get; set; } }
+        class Achievement : IAchievement { }
 
         readonly User user = new User();
         public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
@@ -49,6 +52,13 @@ namespace UnityEngine.SocialPlatforms
             callback?.Invoke(true);
         }
 
+        public void LoadAchievements(Action<IAchievement[]> callback)
+        {
+            var held = new IAchievement[Progress.Count];
+            for (int i = 0; i < held.Length; i++) held[i] = new Achievement();
+            callback?.Invoke(held);
+        }
+
         public void ShowLeaderboardUI()
         {
             if (Scores.Count == 0) Debug.Log("Leaderboard: no scores");
@@ -70,6 +80,7 @@ namespace UnityEngine
         public static ISocialPlatform Active { get; set; } = new LocalSocialPlatform();
         public static ILocalUser localUser => Active.localUser;
         public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
+        public static void LoadAchievements(Action<IAchievement[]> callback) => Active.LoadAchievements(callback);
         internal static void ResetLocal() => Active = new LocalSocialPlatform();
     }
 }
