@@ -83,7 +83,8 @@ public class AnalyticsController : MonoBehaviour
 			try
 			{
 				VoodooSauce.OnGameFinished (app.coreGame.Score);
-				VoodooSauce.TrackCustomEvent ("Level:" + app.GetPlayerLevel ().ToString () + ":Won");
+				// The app's listener, added in Awake, has already raised the level past the one played.
+				VoodooSauce.TrackCustomEvent ("Level:" + (app.GetPlayerLevel () - 1).ToString () + ":Won");
 			}
 			catch (System.Exception e)
 			{

@@ -377,8 +377,8 @@ public class CoreController : MonoBehaviour
         else
         if ( VoodooSauce.GetPlayerCohort() == "FireballChance_100_Boss" )
         {
-            // For this cohort the pickup spawns only in the last section.
-            if ( IsLastSection )
+            // For this cohort the pickup spawns only in the boss section.
+            if ( IsBossSection )
                 chance = 1f;
             else
                 chance = 0f;
@@ -550,11 +550,10 @@ public class CoreController : MonoBehaviour
         {
             if ( CurrentSection != null && CurrentSection.IsEnded())
             {
-                // SectionEnded leaves STARTED, but the checks below still run this frame and read
-                // CurrentSection.
+                // SectionEnded leaves STARTED, so the checks below skip the rest of this frame.
                 SectionEnded();
             }
-            if ( RemainingBallCount <= 0 && CurrentSection.ballCount > 0 )
+            if ( CurrentState == GameState.STARTED && RemainingBallCount <= 0 && CurrentSection.ballCount > 0 )
             {
                 float delay = Time.time - lastBallThrowTime;
                 // Game over waits lastBallDelay after the last throw so balls in flight can still
@@ -567,7 +566,7 @@ public class CoreController : MonoBehaviour
             }
 
             // A positive durationMax ends the section on time alone, whatever is left standing.
-            if ( CurrentSection.durationMax > 0f )
+            if ( CurrentState == GameState.STARTED && CurrentSection.durationMax > 0f )
             {
                 float duration = Time.time - sectionStartTime;
                 if ( duration > CurrentSection.durationMax )

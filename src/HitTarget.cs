@@ -20,6 +20,7 @@ public class HitTarget : MonoBehaviour
 
     private CoreDef             	coreDef;
     private BrokenElem[]        	elems;
+    private float               	baseMass;
 
     [SerializeField] private bool   canMove = true;
 
@@ -42,6 +43,8 @@ public class HitTarget : MonoBehaviour
 
         if ( body )
             body.isKinematic = true;
+        if ( body )
+            baseMass = body.mass;
     }
 
     public void Setup(CoreDef def)
@@ -88,9 +91,8 @@ public class HitTarget : MonoBehaviour
         if ( body )
         {
             Vector3 scale = transform.lossyScale;
-            // The product uses the current body.mass, so each call scales mass again: modifier 2
-            // and scale 1 double it on every surviving hit.
-            float mass = coreDef.targetsMassModifier * body.mass * scale.x * scale.y * scale.z;
+            // The product uses the mass the body woke with, so every call gives the same value.
+            float mass = coreDef.targetsMassModifier * baseMass * scale.x * scale.y * scale.z;
             body.mass = mass;
         }
     }

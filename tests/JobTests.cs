@@ -204,11 +204,8 @@ public class JobTests
 		t.Waste();
 		t.Run("wait 3");
 		foreach (var e in new[] { "OnGameStarted", "Level:0:Started", "SectionStarted:Tutorial", "SectionSucceed:Tutorial", "SectionSucceed:Boss_Glass",
-			"SectionSucceed:Bonus_Rain", "OnGameFinished", "SectionFailed:" + t.Core.CurrentSection.name, "SectionFailedIndex:0", "Level:1:Failed" })
+			"SectionSucceed:Bonus_Rain", "OnGameFinished", "SectionFailed:" + t.Core.CurrentSection.name, "SectionFailedIndex:0", "Level:1:Failed", "Level:0:Won" })
 			Assert.True(t.Logged(e), e);
-		// DEFECT (src/AnalyticsController.cs OnSectionEnded): the win is tracked as "Level:1:Won" for level 0, since
-		// AppController.OnSectionEnded (listening since Awake) has already raised the level. Only the event itself is checked.
-		Assert.Contains(t.Log, l => l.EndsWith(":Won"));
 	}
 
 	[Fact]

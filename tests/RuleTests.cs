@@ -192,9 +192,11 @@ public class RuleTests
 		t.Run("click Boss_Glass");
 		t.Started();
 		var boss = t.Core.CurrentSection.Boss.HitTarget;
+		var mass = boss.GetComponent<Rigidbody>().mass;
 		t.Tap(boss);
 		t.Run("wait 0.6");
 		Assert.Equal(2, boss.RemainingHitCount);
+		Assert.Equal(mass, boss.GetComponent<Rigidbody>().mass);
 		Assert.False(boss.Dead);
 		t.Tap(boss);
 		t.Tap(boss);
