@@ -42,9 +42,10 @@ public class HitTarget : MonoBehaviour
         }
 
         if ( body )
+        {
             body.isKinematic = true;
-        if ( body )
             baseMass = body.mass;
+        }
     }
 
     public void Setup(CoreDef def)
