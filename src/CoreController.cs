@@ -354,9 +354,9 @@ public class CoreController : MonoBehaviour
 
         for (int i = 0; i < targetHits.Length; i++)
         {
-            var targets = targetHits[i];
+            var target = targetHits[i];
             // Capturing the loop-local copy gives each listener its own target.
-            targets.onDeath.AddListener( () => OnTargetDeath(targets) );
+            target.onDeath.AddListener( () => OnTargetDeath(target) );
         }
 
         TrySpawnBombPickup();

@@ -10,7 +10,7 @@ public class MovingPlatforme : MonoBehaviour
     public bool Started { get; private set; }
 
     private Vector3 p1;
-    private Vector3 P2;
+    private Vector3 p2;
     private float startTime;
     private Rigidbody bodyToMove;
 
@@ -38,7 +38,7 @@ public class MovingPlatforme : MonoBehaviour
         }
         startTime = Time.time;
         p1 = bodyToMove.transform.position;
-        P2 = p1 + moveDelta;
+        p2 = p1 + moveDelta;
     }
 
     private void FixedUpdate()
@@ -60,7 +60,7 @@ public class MovingPlatforme : MonoBehaviour
             // PingPong sends progress 0 to 1 and back. For example, duration 2 and time 3 give 1 /
             // 2 = 0.5 on the return leg.
             var progress = Mathf.PingPong(time, moveDuration) / moveDuration;
-            var pos = Vector3.Lerp(p1, P2, moveCurve.Evaluate(progress));
+            var pos = Vector3.Lerp(p1, p2, moveCurve.Evaluate(progress));
             bodyToMove.MovePosition(pos);
         }
 

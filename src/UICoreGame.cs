@@ -219,10 +219,9 @@ public class UICoreGame : UIMenu
 
 		if (lockLastBallUI && gameIsStarted)
 		{
-			// Despite its name, this is the time elapsed since the last throw. With lastBallDelay
-			// 3 and a throw 1.2s ago, the timer shows 1.8s and t is 0.6.
-			float remainingLockTime = Time.time - appController.coreGame.lastBallThrowTime;
-			float remainingTimer = appController.coreGame.coreDef.lastBallDelay - remainingLockTime;
+			// With lastBallDelay 3 and a throw 1.2s ago, the timer shows 1.8s and t is 0.6.
+			float elapsedLockTime = Time.time - appController.coreGame.lastBallThrowTime;
+			float remainingTimer = appController.coreGame.coreDef.lastBallDelay - elapsedLockTime;
 
 			endGameTimer.text = string.Format("{0:0.0}s", Mathf.Max(0, remainingTimer));
 			
@@ -375,16 +374,16 @@ public class UICoreGame : UIMenu
 
     void SpawnNewLevel()
     {
-		var cong = PoolsManager.InstantiatePrefab<Transform>(levelStartPrefab, spawnContainer);
+		var levelStart = PoolsManager.InstantiatePrefab<Transform>(levelStartPrefab, spawnContainer);
 
-		UIIncrementableCounter khLevel = cong.GetComponentInChildren<UIIncrementableCounter>();
-		if (khLevel != null)
+		UIIncrementableCounter levelCounter = levelStart.GetComponentInChildren<UIIncrementableCounter>();
+		if (levelCounter != null)
 		{
 			// +1 on the literal displayed
-			khLevel.SetTargetValue(appController.GetPlayerLevel() + 1);
+			levelCounter.SetTargetValue(appController.GetPlayerLevel() + 1);
 		}
 
-        cong.gameObject.SetActive(true);
+        levelStart.gameObject.SetActive(true);
     }
 
 	void OnEnd()
