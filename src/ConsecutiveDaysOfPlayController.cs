@@ -85,7 +85,6 @@ public class ConsecutiveDaysOfPlayController : MonoBehaviour
     /// </summary>
     private static DateTime GetDayStartTime(DateTime now)
     {
-        var startDate = new DateTime(now.Year, now.Month, now.Day);
-        return startDate;
+        return new DateTime(now.Year, now.Month, now.Day);
     }
 }

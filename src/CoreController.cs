@@ -116,8 +116,7 @@ public class CoreController : MonoBehaviour
     {
         get
         {
-            int idx = coreDef.hasBonusSection ? GetLevelSectionCount()-1 : -1;
-            return idx;
+            return coreDef.hasBonusSection ? GetLevelSectionCount()-1 : -1;
         }
     }
 
@@ -135,8 +134,7 @@ public class CoreController : MonoBehaviour
         {
             // With a bonus section the boss comes just before it; with 5 sections that gives boss
             // 3 and bonus 4, otherwise boss 4.
-            int idx = coreDef.hasBonusSection ? GetLevelSectionCount() - 2 : GetLevelSectionCount() - 1;
-            return idx;
+            return coreDef.hasBonusSection ? GetLevelSectionCount() - 2 : GetLevelSectionCount() - 1;
         }
     }
 

@@ -16,7 +16,7 @@ public class InputController : MonoBehaviour
     private void Update()
     {
         // Fires once per press, not while held. Positions UIUtils reports as blocked never throw.
-        if(Input.GetMouseButtonDown(0) && !UIUtils.IsInputBlocked((Vector2)Input.mousePosition))
+        if(Input.GetMouseButtonDown(0) && !UIUtils.IsInputBlocked(Input.mousePosition))
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 

@@ -44,7 +44,7 @@ public class ParticlesTarget : MonoBehaviour
                     // The per-particle seed maps to 0..1 (for example a seed of uint.MaxValue/2
                     // gives 0.5), so each particle keeps a stable speed between speedMin and
                     // speedMax.
-                    var rdn = (float)(p.randomSeed) / (float)(uint.MaxValue);
+                    var rdn = (float)p.randomSeed / uint.MaxValue;
 
                     var speed = Mathf.Lerp(speedMin, speedMax, rdn);
 

@@ -135,7 +135,7 @@ public class UICoreGame : UIMenu
 			// Bonus is tested before boss, so an index that matches both gets the bonus pip.
 			var prefab = isBonus ? bonusSectionSlotPrefab : isBoss ? bossSectionSlotPrefab : sectionSlotPrefab;
 			
-			var go = PoolsManager.InstantiatePrefab<UISectionSlot> (prefab, sectionCont) as UISectionSlot;
+			var go = PoolsManager.InstantiatePrefab<UISectionSlot> (prefab, sectionCont);
 			go.gameObject.SetActive (true);
 			
 			sectionSlots.Add (go);

@@ -74,7 +74,7 @@ public class UIGameOver : UIMenu
 			continueGauge.fillAmount = gaugeT;
 			// Truncation plus 1 keeps the shown value at 1 or more until expiry. With a duration
 			// of 5, elapsed 0.3 shows 5 and elapsed 4.9 shows 1.
-			continueTimer.Init(((int)(appController.coreGame.coreDef.continueDuration-elapsed+1)));
+			continueTimer.Init((int)(appController.coreGame.coreDef.continueDuration-elapsed+1));
 		
 			retryButton.SetActive(false);
 		}
