@@ -1,4 +1,4 @@
-// Job 14: the scene's own behaviours (group entry, moving platform and pickup, randomizer, particles, finger tracking).
+// The scene's own behaviours (group entry, moving platform and pickup, randomizer, particles, finger tracking).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
